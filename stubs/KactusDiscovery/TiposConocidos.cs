@@ -12,7 +12,7 @@ namespace KactusDiscovery
 
         public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
         {
-            var tipos = new List<Type>(knownTypes ?? new Type[0]) { typeof(object[]) };
+            var tipos = new List<Type>(knownTypes) { typeof(object[]) };
             return base.CreateSerializer(type, name, ns, tipos);
         }
 
