@@ -36,8 +36,7 @@ namespace KSlRcaprBD
         /// <summary>
         /// Rebuilds the channel from the stored values and logs in again with the data from the
         /// last ProgramLogin call. A login result of 1 becomes a COMException carrying the server
-        /// error text. ProgramLogin returns 0 on communication failures, so a failed reconnect is
-        /// not caught here, and the retry that follows runs on the new channel.
+        /// error text, or the transport error text when the login itself fails to communicate.
         /// </summary>
         private void InicializaServer()
         {
@@ -352,19 +351,17 @@ namespace KSlRcaprBD
             }
             catch (CommunicationException f)
             {
-                // Returns 0 with the error text instead of throwing. The reconnect path therefore
-                // treats a transport failure during login as success, because it only rejects a
-                // result of 1.
+                // Returns 1 with the error text instead of throwing, as a refused login does.
                 p_data_out = 0;
                 p_txtError = f.Message;
-                return 0;
+                return 1;
                         
             }
             catch (System.TimeoutException t)
             {
                 p_data_out = 0;
                 p_txtError = t.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -593,11 +590,15 @@ namespace KSlRcaprBD
         }
 
         /// <summary>
-        /// Keeps both values so InicializaServer can rebuild the channel later. The old channel is
-        /// replaced without being closed or aborted.
+        /// Keeps both values so InicializaServer can rebuild the channel later. The old channel, often
+        /// faulted by then, is aborted so its connection is released.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             g_valueA = valueA;
             g_valueB = valueB;
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlRcaprWCF>(valueA, valueB).Channel;
