@@ -10,7 +10,7 @@ namespace KSlRcaprBD
     [Guid("96B4F7F8-BB27-4CCF-9F9F-976FCD644B17")]
     public interface IKSlRcapr
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -20,8 +20,8 @@ namespace KSlRcaprBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_puerto;
         /// <summary>
         /// Text placed after the exception type name in the COMException raised for timeouts, and
         /// for communication failures in the methods that do not retry.
@@ -41,7 +41,7 @@ namespace KSlRcaprBD
         private void InicializaServer()
         {
            
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -590,18 +590,18 @@ namespace KSlRcaprBD
         }
 
         /// <summary>
-        /// Keeps both values so InicializaServer can rebuild the channel later. The old channel, often
-        /// faulted by then, is aborted so its connection is released.
+        /// Keeps the server's host and port so InicializaServer can rebuild the channel later. The old
+        /// channel, often faulted by then, is aborted so its connection is released.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlRcaprWCF>(valueA, valueB).Channel;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKSlRcaprWCF>(pStServidor, pStPuerto).Channel;
         }
 
         void OnChannelFaulted(object sender, EventArgs e)
