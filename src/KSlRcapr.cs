@@ -496,9 +496,7 @@ namespace KSlRcaprBD
             try
             {
                 object[] arr = (object[])pDataIN;
-                int Salida = com.GenerarRMT(arr);
-
-                return Salida;
+                return com.GenerarRMT(arr);
             }
             catch (FaultException j)
             {
